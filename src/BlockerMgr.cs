@@ -339,7 +339,7 @@ public class BlockerMgr : MonoBehaviour
 
 
         // The Birds state lasts until bird spawning and the reward have both completed.
-        yield return StartCoroutine(BirdSpawner.SpawnBird());
+        yield return StartCoroutine(temBloker.SpawnBird());
 
         yield return StartCoroutine(SpwanCoins());
 
