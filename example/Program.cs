@@ -85,7 +85,7 @@ public static class Program
     static void Report()
     {
         GameMgr gameMgr = GameMgr.Instance;
-        Debug.Log($"[{seconds} s] {gameMgr.State}, score {gameMgr.Socore:F1}, coins {gameMgr.Coin}, timeScale {Time.timeScale}, cursor shown {Cursor.visible}");
+        Debug.Log($"[{seconds} s] {gameMgr.State}, score {gameMgr.Score:F1}, coins {gameMgr.Coin}, timeScale {Time.timeScale}, cursor shown {Cursor.visible}");
         Debug.Log("  up: " + string.Join(", ", Object.FindObjectsOfType<MonoBehaviour>().Select(b => b.GetType().Name).Where(n => n.EndsWith("Panel"))));
         Debug.Log("  playing: " + string.Join(", ", Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"{s.clip.name} volume {s.volume} pitch {s.pitch}")));
         Debug.Log("  spawned: " + string.Join(", ", Object.FindObjectsOfType<BlockerBase>().GroupBy(b => b.gameObject.name).Select(g => g.Count() + " " + g.Key)));

@@ -39,7 +39,7 @@ public class BlockerBase : MonoBehaviour
     void Update()
     {
         transform.position += Vector3.left * nowSpeed * Time.deltaTime;
-        if (!GameMgr.Instance.IsInCamrea(transform.position))
+        if (!GameMgr.Instance.IsInCamera(transform.position))
         {
             Destroy(gameObject);
         }

@@ -21,9 +21,9 @@ public class GameMgr : SingletonMono<GameMgr>
     public StateEventType State;
 
 
-    private float socore;
+    private float score;
 
-    public float Socore { get => socore; private set => socore = value; }
+    public float Score { get => score; private set => score = value; }
 
     public int Coin;
 
@@ -45,10 +45,10 @@ public class GameMgr : SingletonMono<GameMgr>
         SingletonMono<MusicMgr>.Instance.PlayBKMusic("waves-and-seagulls");
     }
 
-    public void ClearSocore()
+    public void ClearScore()
     {
         Coin = 0;
-        Socore = 0;
+        Score = 0;
     }
 
 
@@ -60,7 +60,7 @@ public class GameMgr : SingletonMono<GameMgr>
         ChangeState(State);
         // Undoes the timeScale of 0 set at death.
         Time.timeScale = 1;
-        ClearSocore();
+        ClearScore();
         print("初始化");
         UIMgr.Instance.ShowPanel<GamePanel>();
         UIMgr.Instance.HidePanel<BeginPanel>();
@@ -111,7 +111,7 @@ public class GameMgr : SingletonMono<GameMgr>
         // For the first 0.3 s of play, score and coins are held at 0.
         if (Time.time < 0.3f)
         {
-            socore = 0;
+            score = 0;
             Coin = 0;
         }
 
@@ -154,14 +154,14 @@ public class GameMgr : SingletonMono<GameMgr>
     void AddScore()
     {
         // Scaled delta, so the score stops while timeScale is 0.
-        Socore += Time.deltaTime;
+        Score += Time.deltaTime;
     }
 
     /// <summary>
     /// Assumes an orthographic camera centred on the origin. Size 5 at a 16:9 aspect allows |y| ≤ 5
     /// and |x| ≤ about 8.89, and the edge counts as inside.
     /// </summary>
-    public bool IsInCamrea(Vector3 vector3)
+    public bool IsInCamera(Vector3 vector3)
     {
         // 摄像机视野边界
         float cameraHeight = Camera.main.orthographicSize;

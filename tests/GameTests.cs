@@ -46,7 +46,7 @@ public class GameTests
         GameMgr.Instance.GameInit();
         Assert.Equal(StateEventType.Noraml, GameMgr.Instance.State);
         Assert.Equal(1, Time.timeScale);
-        Assert.Equal(0, GameMgr.Instance.Socore);
+        Assert.Equal(0, GameMgr.Instance.Score);
         Assert.Equal(0, GameMgr.Instance.Coin);
         Assert.True(Up("GamePanel"));
         Assert.False(Up("BeginPanel"));
@@ -61,13 +61,13 @@ public class GameTests
     {
         Engine.Frame(0.125f);
         Engine.Frame(0.125f);
-        Assert.Equal(0.125f, GameMgr.Instance.Socore);
+        Assert.Equal(0.125f, GameMgr.Instance.Score);
         Engine.Frame(0.125f);
         Engine.Frame(0.125f);
-        Assert.Equal(0.375f, GameMgr.Instance.Socore);
+        Assert.Equal(0.375f, GameMgr.Instance.Score);
         Time.timeScale = 0;
         Engine.Frame(0.125f);
-        Assert.Equal(0.375f, GameMgr.Instance.Socore);
+        Assert.Equal(0.375f, GameMgr.Instance.Score);
     }
 
     [Fact]
@@ -107,12 +107,12 @@ public class GameTests
     }
 
     [Fact]
-    public void IsInCamreaCountsTheEdgeAsInside()
+    public void IsInCameraCountsTheEdgeAsInside()
     {
         float width = 5 * (16f / 9f);
-        Assert.True(GameMgr.Instance.IsInCamrea(new Vector3(-width, 5, 0)));
-        Assert.False(GameMgr.Instance.IsInCamrea(new Vector3(width + 0.01f, 0, 0)));
-        Assert.False(GameMgr.Instance.IsInCamrea(new Vector3(0, -5.01f, 0)));
+        Assert.True(GameMgr.Instance.IsInCamera(new Vector3(-width, 5, 0)));
+        Assert.False(GameMgr.Instance.IsInCamera(new Vector3(width + 0.01f, 0, 0)));
+        Assert.False(GameMgr.Instance.IsInCamera(new Vector3(0, -5.01f, 0)));
     }
 
     [Fact]
