@@ -161,13 +161,11 @@ public class GameMgr : SingletonMono<GameMgr>
     /// Assumes an orthographic camera centred on the origin. Size 5 at a 16:9 aspect allows |y| ≤ 5
     /// and |x| ≤ about 8.89, and the edge counts as inside.
     /// </summary>
-    public bool IsInCamera(Vector3 vector3)
+    public bool IsInCamera(Vector3 objectWorldPosition)
     {
         // 摄像机视野边界
         float cameraHeight = Camera.main.orthographicSize;
         float cameraWidth = cameraHeight * Camera.main.aspect;
-
-        Vector3 objectWorldPosition = vector3;
 
         // 判断对象是否在摄像机视野内
         if (Mathf.Abs(objectWorldPosition.x) > cameraWidth || Mathf.Abs(objectWorldPosition.y) > cameraHeight)
