@@ -55,7 +55,7 @@ public class BlockerMgr : MonoBehaviour
 
     [Header("初级难度物体")]
     public List<BlockerBase> NormalBlockerList;
-    private float nowSpwanObjNum;
+    private float nowSpawnObjNum;
 
     [Header("高级难度物体")]
     public List<BlockerBase> HardBlockerList;
@@ -113,13 +113,13 @@ public class BlockerMgr : MonoBehaviour
                 // The gap is picked from timeBetweenObjects ± 1 s. With the default 1 s that is
                 // 0–2 s, and the coin or spike lands halfway through it.
                 float timeWait = Random.Range(timeBetweenObjects - 1f, timeBetweenObjects + 1f);
-                nowSpwanObjNum++;
+                nowSpawnObjNum++;
                 // The counter is shared by normal and hard waves. With coinPerObj 4, a coin
                 // follows every 4th object no matter which wave it came from.
-                if (nowSpwanObjNum >= coinPerObj)
+                if (nowSpawnObjNum >= coinPerObj)
                 {
                     StartCoroutine(SpawnCoin(timeWait / 2));
-                    nowSpwanObjNum = 0;
+                    nowSpawnObjNum = 0;
                 }
                 yield return new WaitForSeconds(timeWait);
             }
@@ -144,7 +144,7 @@ public class BlockerMgr : MonoBehaviour
                 }
                 else
                 {
-                    co = StartCoroutine(SpwanBird());
+                    co = StartCoroutine(SpawnBird());
                 }
                 // Waiting here keeps new waves from overlapping an event. Normal waves run the
                 // event before the wave pause; hard waves run it after.
@@ -172,14 +172,14 @@ public class BlockerMgr : MonoBehaviour
             {
                 SpawnObject(HardBlockerList);
                 float timeWait = Random.Range(hardTimeBetweenObjects - 1f, hardTimeBetweenObjects + 1f);
-                nowSpwanObjNum++;
-                if (nowSpwanObjNum >= coinPerObj)
+                nowSpawnObjNum++;
+                if (nowSpawnObjNum >= coinPerObj)
                 {
                     StartCoroutine(SpawnCoin(timeWait / 2));
-                    nowSpwanObjNum = 0;
+                    nowSpawnObjNum = 0;
                 }
                 // Every hard-wave object also brings a spike at the gap's midpoint.
-                StartCoroutine(SpwanSpike(timeWait / 2));
+                StartCoroutine(SpawnSpike(timeWait / 2));
                 yield return new WaitForSeconds(timeWait);
             }
 
@@ -201,7 +201,7 @@ public class BlockerMgr : MonoBehaviour
                 }
                 else
                 {
-                    co = StartCoroutine(SpwanBird());
+                    co = StartCoroutine(SpawnBird());
                 }
                 yield return co;
                 StopCoroutine(co);
@@ -217,7 +217,7 @@ public class BlockerMgr : MonoBehaviour
         temBloker.InitState();
     }
 
-    public IEnumerator SpwanSpike(float time)
+    public IEnumerator SpawnSpike(float time)
     {
         yield return new WaitForSeconds(time);
 
@@ -229,7 +229,7 @@ public class BlockerMgr : MonoBehaviour
     /// Spreads num spikes evenly over time, starting with one immediately. With time 3 and num 3,
     /// one spike comes each second. num ≤ 0 spawns none.
     /// </summary>
-    public IEnumerator SpwanSpike(float time, float num)
+    public IEnumerator SpawnSpike(float time, float num)
     {
         int temNum = 0;
 
@@ -243,7 +243,7 @@ public class BlockerMgr : MonoBehaviour
         }
     }
 
-    IEnumerator SpwanCoins()
+    IEnumerator SpawnCoins()
     {
         // The reward appears 6 s in. The extra rewardTime wait keeps the calling event's state and
         // overlay up while it is collected.
@@ -291,7 +291,7 @@ public class BlockerMgr : MonoBehaviour
             yield return new WaitForSeconds(SpeedupTimeBetweenObjects);
         }
 
-        yield return StartCoroutine(SpwanCoins());
+        yield return StartCoroutine(SpawnCoins());
 
         UIMgr.Instance.HidePanel<FastPanel>();
         // Play returns to normal only after the reward wait ends.
@@ -316,13 +316,13 @@ public class BlockerMgr : MonoBehaviour
             yield return new WaitForSeconds(SpeedDownTimeBetweenObj);
         }
 
-        yield return StartCoroutine(SpwanCoins());
+        yield return StartCoroutine(SpawnCoins());
 
         UIMgr.Instance.HidePanel<SlowPanel>();
         GameMgr.Instance.ChangeState(StateEventType.Noraml);
     }
 
-    IEnumerator SpwanBird()
+    IEnumerator SpawnBird()
     {
         yield return new WaitForSeconds(EventWaitForStartTime);
 
@@ -341,7 +341,7 @@ public class BlockerMgr : MonoBehaviour
         // The Birds state lasts until bird spawning and the reward have both completed.
         yield return StartCoroutine(temBloker.SpawnBird());
 
-        yield return StartCoroutine(SpwanCoins());
+        yield return StartCoroutine(SpawnCoins());
 
         GameMgr.Instance.ChangeState(StateEventType.Noraml);
         UIMgr.Instance.HidePanel<BirdPanel>();

@@ -177,13 +177,13 @@ public class GameTests
         blockerMgr.isStart = false;
         Engine.Frame(1f / 30);
         Assert.Empty(Object.FindObjectsOfType<BlockerBase>());
-        BlockerMgr.Instance.StartCoroutine(BlockerMgr.Instance.SpwanSpike(3, 3));
+        BlockerMgr.Instance.StartCoroutine(BlockerMgr.Instance.SpawnSpike(3, 3));
         Assert.Equal(1, Count("Spikes"));
         Run(1.5f);
         Assert.Equal(2, Count("Spikes"));
         Run(2);
         Assert.Equal(3, Count("Spikes"));
-        BlockerMgr.Instance.StartCoroutine(BlockerMgr.Instance.SpwanSpike(3, 0));
+        BlockerMgr.Instance.StartCoroutine(BlockerMgr.Instance.SpawnSpike(3, 0));
         Run(1);
         Assert.Equal(3, Count("Spikes"));
     }
