@@ -15,9 +15,9 @@ public class BirdsSpawner : BlockerBase
     {
         for (int i = 0; i < birdNum; i++)
         {
-            BlockerBase temBloker = Instantiate(bird, transform.position, Quaternion.identity);
-            temBloker.Init(upPos, downPos);
-            temBloker.InitState();
+            BlockerBase blocker = Instantiate(bird, transform.position, Quaternion.identity);
+            blocker.Init(upPos, downPos);
+            blocker.InitState();
             yield return new WaitForSeconds(timeBetweenBirds);
         }
     }

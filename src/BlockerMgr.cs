@@ -132,13 +132,13 @@ public class BlockerMgr : MonoBehaviour
             if (currentWave % eventTriggerWaves == 0)
             {
                 // The integer Range excludes 3, so each of the three events has an equal chance.
-                int temp = Random.Range(0, 3);
+                int eventIndex = Random.Range(0, 3);
                 Coroutine co;
-                if (temp == 0)
+                if (eventIndex == 0)
                 {
                     co = StartCoroutine(SpeedDown());
                 }
-                else if (temp == 1)
+                else if (eventIndex == 1)
                 {
                     co = StartCoroutine(SpeedUp());
                 }
@@ -189,13 +189,13 @@ public class BlockerMgr : MonoBehaviour
 
             if (currentWave % eventTriggerWaves == 0)
             {
-                int temp = Random.Range(0, 3);
+                int eventIndex = Random.Range(0, 3);
                 Coroutine co;
-                if (temp == 0)
+                if (eventIndex == 0)
                 {
                     co = StartCoroutine(SpeedDown());
                 }
-                else if (temp == 1)
+                else if (eventIndex == 1)
                 {
                     co = StartCoroutine(SpeedUp());
                 }
@@ -212,18 +212,18 @@ public class BlockerMgr : MonoBehaviour
     IEnumerator SpawnCoin(float time)
     {
         yield return new WaitForSeconds(time);
-        BlockerBase temBloker = Instantiate(coin, transform.position, Quaternion.identity);
-        temBloker.Init(upPos, downPos);
-        temBloker.InitState();
+        BlockerBase blocker = Instantiate(coin, transform.position, Quaternion.identity);
+        blocker.Init(upPos, downPos);
+        blocker.InitState();
     }
 
     public IEnumerator SpawnSpike(float time)
     {
         yield return new WaitForSeconds(time);
 
-        BlockerBase temBloker = Instantiate(spikes, transform.position, Quaternion.identity);
-        temBloker.Init(upPos, downPos);
-        temBloker.InitState();
+        BlockerBase blocker = Instantiate(spikes, transform.position, Quaternion.identity);
+        blocker.Init(upPos, downPos);
+        blocker.InitState();
     }
     /// <summary>
     /// Spreads num spikes evenly over time, starting with one immediately. With time 3 and num 3,
@@ -231,15 +231,15 @@ public class BlockerMgr : MonoBehaviour
     /// </summary>
     public IEnumerator SpawnSpike(float time, float num)
     {
-        int temNum = 0;
+        int spawnedNum = 0;
 
-        while (temNum < num)
+        while (spawnedNum < num)
         {
-            BlockerBase temBloker = Instantiate(spikes, transform.position, Quaternion.identity);
-            temBloker.Init(upPos, downPos);
-            temBloker.InitState();
+            BlockerBase blocker = Instantiate(spikes, transform.position, Quaternion.identity);
+            blocker.Init(upPos, downPos);
+            blocker.InitState();
             yield return new WaitForSeconds(time / num);
-            temNum++;
+            spawnedNum++;
         }
     }
 
@@ -250,9 +250,9 @@ public class BlockerMgr : MonoBehaviour
         yield return new WaitForSeconds(6);
 
         // 生成物体
-        BlockerBase temBloker = Instantiate(reward, transform.position, Quaternion.identity);
-        temBloker.Init(upPos, downPos);
-        temBloker.InitState();
+        BlockerBase blocker = Instantiate(reward, transform.position, Quaternion.identity);
+        blocker.Init(upPos, downPos);
+        blocker.InitState();
 
         yield return new WaitForSeconds(rewardTime);
     }
@@ -267,9 +267,9 @@ public class BlockerMgr : MonoBehaviour
         int randomIndex = Random.Range(0, BlockerList.Count);
 
         // 生成物体
-        BlockerBase temBloker = Instantiate(BlockerList[randomIndex], spawnPos, Quaternion.identity);
-        temBloker.Init(upPos, downPos);
-        temBloker.InitState();
+        BlockerBase blocker = Instantiate(BlockerList[randomIndex], spawnPos, Quaternion.identity);
+        blocker.Init(upPos, downPos);
+        blocker.InitState();
     }
 
     IEnumerator SpeedUp()
@@ -333,13 +333,13 @@ public class BlockerMgr : MonoBehaviour
         UIMgr.Instance.HidePanel<BirdsPanel>();
         GameMgr.Instance.ChangeState(StateEventType.Birds);
 
-        BirdsSpawner temBloker = Instantiate(BirdSpawner, transform.position, Quaternion.identity).GetComponent<BirdsSpawner>();
-        temBloker.Init(upPos, downPos);
-        temBloker.InitState();
+        BirdsSpawner blocker = Instantiate(BirdSpawner, transform.position, Quaternion.identity).GetComponent<BirdsSpawner>();
+        blocker.Init(upPos, downPos);
+        blocker.InitState();
 
 
         // The Birds state lasts until bird spawning and the reward have both completed.
-        yield return StartCoroutine(temBloker.SpawnBird());
+        yield return StartCoroutine(blocker.SpawnBird());
 
         yield return StartCoroutine(SpawnCoins());
 
