@@ -333,7 +333,7 @@ public class BlockerMgr : MonoBehaviour
         UIMgr.Instance.HidePanel<BirdsPanel>();
         GameMgr.Instance.ChangeState(StateEventType.Birds);
 
-        BirdsSpawner blocker = Instantiate(BirdSpawner, transform.position, Quaternion.identity).GetComponent<BirdsSpawner>();
+        BirdsSpawner blocker = Instantiate(BirdSpawner, transform.position, Quaternion.identity);
         blocker.Init(upPos, downPos);
         blocker.InitState();
 
