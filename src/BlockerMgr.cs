@@ -279,7 +279,7 @@ public class BlockerMgr : MonoBehaviour
         yield return new WaitForSeconds(EventWaitForStartTime);
         UIMgr.Instance.ShowPanel<SpeedUpPanel>();
         UIMgr.Instance.ShowPanel<FastPanel>();
-        SingletonMono<MusicMgr>.Instance.PlaySound("speedUp");
+        MusicMgr.Instance.PlaySound("speedUp");
         yield return new WaitForSeconds(4);
         UIMgr.Instance.HidePanel<SpeedUpPanel>();
         GameMgr.Instance.ChangeState(StateEventType.SpeedUp);
@@ -304,7 +304,7 @@ public class BlockerMgr : MonoBehaviour
 
         UIMgr.Instance.ShowPanel<SpeedDownPanel>();
         UIMgr.Instance.ShowPanel<SlowPanel>();
-        SingletonMono<MusicMgr>.Instance.PlaySound("speedDown");
+        MusicMgr.Instance.PlaySound("speedDown");
         yield return new WaitForSeconds(4);
         UIMgr.Instance.HidePanel<SpeedDownPanel>();
         GameMgr.Instance.ChangeState(StateEventType.SpeedDown);
@@ -328,7 +328,7 @@ public class BlockerMgr : MonoBehaviour
 
         UIMgr.Instance.ShowPanel<BirdsPanel>();
         UIMgr.Instance.ShowPanel<BirdPanel>();
-        SingletonMono<MusicMgr>.Instance.PlaySound("fly");
+        MusicMgr.Instance.PlaySound("fly");
         yield return new WaitForSeconds(4);
         UIMgr.Instance.HidePanel<BirdsPanel>();
         GameMgr.Instance.ChangeState(StateEventType.Birds);

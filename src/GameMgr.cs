@@ -42,7 +42,7 @@ public class GameMgr : SingletonMono<GameMgr>
     {
         UIMgr.Instance.ShowPanel<BeginPanel>();
         EventCenter.Instance.AddEventListener(E_EventType.E_PlayerDead, OnPlayerDead);
-        SingletonMono<MusicMgr>.Instance.PlayBKMusic("waves-and-seagulls");
+        MusicMgr.Instance.PlayBKMusic("waves-and-seagulls");
     }
 
     public void ClearScore()
@@ -64,9 +64,9 @@ public class GameMgr : SingletonMono<GameMgr>
         print("初始化");
         UIMgr.Instance.ShowPanel<GamePanel>();
         UIMgr.Instance.HidePanel<BeginPanel>();
-        SingletonMono<MusicMgr>.Instance.PlayBKMusic("BGM");
-        SingletonMono<MusicMgr>.Instance.ChangeBKMusicVolume(0.5f);
-        SingletonMono<MusicMgr>.Instance.ChangeSoundVolume(0.8f);
+        MusicMgr.Instance.PlayBKMusic("BGM");
+        MusicMgr.Instance.ChangeBKMusicVolume(0.5f);
+        MusicMgr.Instance.ChangeSoundVolume(0.8f);
         Cursor.visible = false;
         BKAudioSource = GameObject.Find("BKMusic").GetComponent<AudioSource>();
     }
@@ -88,12 +88,12 @@ public class GameMgr : SingletonMono<GameMgr>
         // Needs a live object named "Bubble". If it is gone, Find returns null and this line
         // throws.
         Bubbel bubbel = GameObject.Find("Bubble").GetComponent<Bubbel>();
-        SingletonMono<MusicMgr>.Instance.StopBKMusic();
-        SingletonMono<MusicMgr>.Instance.StopAllSounds();
+        MusicMgr.Instance.StopBKMusic();
+        MusicMgr.Instance.StopAllSounds();
         // Death uses the SpeedDown state, not Dead.
         ChangeState(StateEventType.SpeedDown);
-        SingletonMono<MusicMgr>.Instance.PlaySound("dead");
-        SingletonMono<ParticleMgr>.Instance.PlayParticle("Bubble_Dead", bubbel.transform.position);
+        MusicMgr.Instance.PlaySound("dead");
+        ParticleMgr.Instance.PlayParticle("Bubble_Dead", bubbel.transform.position);
         Destroy(bubbel.gameObject);
         // Scaled time, so this must finish before timeScale drops to 0. Otherwise it would never
         // end.
